@@ -40,7 +40,7 @@ namespace RenraNia.RENVATRA
 
             while (true)
             {
-                var turnOver = MySql!.GetData(LastReceiptId, ShopDescription, ref lastReceiptId);
+                var turnOver = MySql!.GetData(LastReceiptId, ShopDescription, out lastReceiptId);
                 // An empty batch ends the loop, so the program stops once no receipts newer than
                 // LastReceiptId remain.
                 if (!(turnOver.NumberOfSales > 0)) break;

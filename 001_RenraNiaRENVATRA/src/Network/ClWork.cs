@@ -1,0 +1,6 @@
+namespace RenraNia.Network
+{
+    public class ClWork
+    {
+    }
+}

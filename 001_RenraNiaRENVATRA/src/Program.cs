@@ -1,0 +1,1 @@
+new RenraNia.RENVATRA.ClRenvatraCdi();
