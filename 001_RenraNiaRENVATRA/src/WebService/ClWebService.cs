@@ -1,5 +1,6 @@
 using RenraNia.RENVATRA.Data;
 using RenraNia.RENVATRA.Models;
+using RenraNia.RegEdit;
 using Newtonsoft.Json;
 using System.Net;
 
@@ -74,8 +75,8 @@ namespace RenraNia.RENVATRA.WebService
         #endregion Web Service
 
         #region Base Url
-        private static string BaseUrlTest = "https://uat-api.airport.example/api/v1/";
-        private static string BaseUrlLive = "https://api.airport.example/api/v1/";
+        private static string BaseUrlTest = ClRegEdit.ReadStringValue("BaseUrlTest", "https://uat-api.airport.example/api/v1/");
+        private static string BaseUrlLive = ClRegEdit.ReadStringValue("BaseUrlLive", "https://api.airport.example/api/v1/");
         #endregion Base Url
     }
 }
