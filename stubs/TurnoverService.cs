@@ -8,7 +8,7 @@ using RenraNia.RENVATRA.Data;
 using RenraNia.RENVATRA.Models;
 
 var listener = new HttpListener();
-listener.Prefixes.Add($"http://{args[0]}/");
+listener.Prefixes.Add($"http://{args[0]}/api/v1/");
 listener.Start();
 Console.WriteLine($"Turnover service stand-in listening on http://{args[0]}/api/v1/");
 
@@ -30,8 +30,6 @@ while (true)
 
 (int, string) Answer(HttpListenerRequest request, string body)
 {
-    if (request.HttpMethod != "POST" || request.Url.AbsolutePath != "/api/v1/turnover")
-        return (404, "{\"Message\":\"Not found\"}");
     if (string.IsNullOrEmpty(request.Headers["Authorization"]))
         return (401, "{\"Message\":\"Missing authorization key\"}");
 
