@@ -62,6 +62,26 @@ public class MySqlTests
     }
 
     [Fact]
+    public void AFailedLineReadStopsTheBatchBeforeThatReceiptAndTheNextCallReadsIt()
+    {
+        PosDatabase.Clear();
+        PosDatabase.AddGroup(12, "Shirts");
+        PosDatabase.AddLine(PosDatabase.AddSale(20), 100m, 0m, 0m, "line-20", 12);
+        PosDatabase.AddLine(PosDatabase.AddSale(30), 100m, 0m, 0m, "line-30", 99);
+        PosDatabase.AddLine(PosDatabase.AddSale(40), 100m, 0m, 0m, "line-40", 12);
+        var mySql = Connect();
+
+        var stopped = mySql.GetData(10, "Shop", out var checkpoint);
+        PosDatabase.AddGroup(99, "Hats");
+        var rest = mySql.GetData(checkpoint, "Shop", out var lastCheckpoint);
+        mySql.DisConnect();
+
+        Assert.Equal((1d, 20, 1), (stopped.NumberOfSales!.Value, checkpoint, stopped.Sales![0].SalesLines!.Count));
+        Assert.Equal((2d, 40), (rest.NumberOfSales!.Value, lastCheckpoint));
+        Assert.All(rest.Sales!, sale => Assert.Single(sale.SalesLines!));
+    }
+
+    [Fact]
     public void ConnectFailsOnAWrongPassword()
     {
         Assert.False(new ClMySql().Connect(PosDatabase.Host, PosDatabase.Port, PosDatabase.UserName, "wrong", PosDatabase.DataBase));

@@ -81,7 +81,7 @@ namespace RenraNia.Mysql
                 // the caller can pass the returned id back in to fetch the next batch.
                 string query = "select * from SaleAll WHERE BonId>" + aLastReceiptId + " order by BonId LIMIT 250;";
                 MySqlCommand command = new MySqlCommand(query, connSale);
-                MySqlDataReader dataReader = command.ExecuteReader();
+                using MySqlDataReader dataReader = command.ExecuteReader();
                 if (dataReader.HasRows)
                 {
                     while (dataReader.Read())
@@ -135,7 +135,7 @@ namespace RenraNia.Mysql
                 // Runs on a separate connection because the receipt reader on connSale is still
                 // open while lines are read for each receipt.
                 MySqlCommand command = new MySqlCommand(query, connSaleslines);
-                MySqlDataReader dataReader = command.ExecuteReader();
+                using MySqlDataReader dataReader = command.ExecuteReader();
                 if (dataReader.HasRows)
                 {
                     while (dataReader.Read())
@@ -184,8 +184,10 @@ namespace RenraNia.Mysql
             }
             catch (Exception ex)
             {
-                // On failure the lines read so far are returned and the total covers only those.
+                // A receipt whose lines cannot all be read fails as a whole, so it is not sent
+                // without them and the checkpoint stays before it.
                 Console.WriteLine(ex.ToString());
+                throw;
             }
             return lSalesLines;
         }
