@@ -20,8 +20,7 @@ namespace RenraNia.RegEdit
             // save goes unnoticed.
             try
             {
-                RegistryKey lKey;
-                lKey = Registry.CurrentUser.CreateSubKey(RegeditPath);
+                using RegistryKey lKey = Registry.CurrentUser.CreateSubKey(RegeditPath);
 
                 lKey.SetValue(aKey, aValue);
                 lKey.Close();
@@ -36,8 +35,7 @@ namespace RenraNia.RegEdit
         {
             try
             {
-                RegistryKey lKey;
-                lKey = Registry.CurrentUser.CreateSubKey(RegeditPath);
+                using RegistryKey lKey = Registry.CurrentUser.CreateSubKey(RegeditPath);
 
                 // Stored as text, not DWORD, so ReadIntegerValue and ReadStringValue can read it
                 // the same way.

@@ -57,8 +57,9 @@ namespace RenraNia.RENVATRA.WebService
                 // not marked as sent.
                 aResponse = JsonConvert.DeserializeObject<ClResponse>(response);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Console.WriteLine(ex.ToString());
                 return false;
             }
 
