@@ -56,14 +56,14 @@ namespace RenraNia.Mysql
         /// </summary>
         public ClTurnOver GetData(int aLastReceiptId, string aShopDescription, out int aNewReceiptId)
         {
-            int num;
+            int numberOfSales;
             double totalTurnOver;
-            List<ClSale> sales = getSales(aLastReceiptId, aShopDescription, out aNewReceiptId, out num, out totalTurnOver);
+            List<ClSale> sales = getSales(aLastReceiptId, aShopDescription, out aNewReceiptId, out numberOfSales, out totalTurnOver);
 
             return new ClTurnOver()
             {
                 SumOfTotalPriceDKKExVAT = totalTurnOver,
-                NumberOfSales = num,
+                NumberOfSales = numberOfSales,
                 Sales = sales,
             };
         }

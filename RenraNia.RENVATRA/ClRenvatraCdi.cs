@@ -27,7 +27,7 @@ namespace RenraNia.RENVATRA
 
             // If the connection fails, nothing is read or sent and the settings properties stay
             // unset.
-            if (!ConnectMySQl()) return;
+            if (!ConnectMySql()) return;
 
             LastReceiptId = ClRegEdit.ReadIntegerValue("LastReceiptId", 0);
             ShopDescription = ClRegEdit.ReadStringValue("ShopDescription", "Shop location description");
@@ -81,7 +81,7 @@ namespace RenraNia.RENVATRA
         /// <returns>
         /// True, hvis det er muligt at forbinde til databasen
         /// </returns>
-        private static bool ConnectMySQl()
+        private static bool ConnectMySql()
         {
             var database = ClRegEdit.ReadStringValue("DataBase", "renrania");
             var user = ClRegEdit.ReadStringValue("UserName", "sa");

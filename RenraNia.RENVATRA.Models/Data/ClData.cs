@@ -12,7 +12,7 @@ public static class ClData
     /// </summary>
     public static ClTurnOver BuildTestData()
     {
-        var lv_response = new ClTurnOver
+        var turnOver = new ClTurnOver
         {
             Sales = new List<ClSale>
             {
@@ -48,10 +48,10 @@ public static class ClData
 
         };
         // One receipt, so NumberOfSales is 1 however many lines it holds.
-        lv_response.NumberOfSales = lv_response.Sales.Count;
+        turnOver.NumberOfSales = turnOver.Sales.Count;
         // Adds line prices only; discounts and VAT are not applied. Here 160 - 96 + 719.20 =
         // 783.20. Every sale must have SalesLines set.
-        lv_response.SumOfTotalPriceDKKExVAT = lv_response.Sales.Sum(s => s.SalesLines.Sum(sl => sl.TotalPriceDKKExVAT));
-        return lv_response;
+        turnOver.SumOfTotalPriceDKKExVAT = turnOver.Sales.Sum(s => s.SalesLines.Sum(sl => sl.TotalPriceDKKExVAT));
+        return turnOver;
     }
 }
