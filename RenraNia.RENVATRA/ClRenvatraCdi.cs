@@ -2,7 +2,6 @@ using RenraNia.RENVATRA.Data;
 using RenraNia.RENVATRA.Models;
 using RenraNia.RENVATRA.WebService;
 using RenraNia.Mysql;
-using RenraNia.Network;
 using RenraNia.RegEdit;
 
 namespace RenraNia.RENVATRA
@@ -23,8 +22,6 @@ namespace RenraNia.RENVATRA
 
         public ClRenvatraCdi()
         {
-            var work = new ClWork();
-
             // If the connection fails, nothing is read or sent and the settings properties stay
             // unset.
             if (!ConnectMySql()) return;
@@ -91,7 +88,7 @@ namespace RenraNia.RENVATRA
 
             MySql = new ClMySql();
 
-            return MySql.Connect(host, port, user, password!, database!);
+            return MySql.Connect(host, port, user, password, database);
         }
     }
 }

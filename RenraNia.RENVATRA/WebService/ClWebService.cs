@@ -70,7 +70,7 @@ namespace RenraNia.RENVATRA.WebService
         {
             var lWebRequest = base.GetWebRequest(uri);
             // This sets 1,200,000 ms, which is 20 minutes.
-            lWebRequest!.Timeout = 1_200_000; // Timeout is in millisecond, i.e. 1000 equals 1 sec.
+            lWebRequest.Timeout = 1_200_000; // Timeout is in millisecond, i.e. 1000 equals 1 sec.
             return lWebRequest;
         }
         #endregion Web Service

@@ -1,6 +1,0 @@
-namespace RenraNia.Network
-{
-    public class ClWork
-    {
-    }
-}
